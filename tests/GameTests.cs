@@ -19,7 +19,11 @@ public class GameTests : IDisposable
         Player.Start();
     }
 
-    public void Dispose() { Console.SetOut(console); }
+    public void Dispose()
+    {
+        Console.SetOut(console);
+        Assert.DoesNotContain("Exception in", Said);
+    }
 
     static void Type(params string[] lines) { foreach (string line in lines) Player.Type(line); }
     static GameObject Find(string name) { return GameObject.Find(name); }
@@ -86,6 +90,7 @@ public class GameTests : IDisposable
     public void WinningALevelRunsTheMechanismAndMarksTheMap()
     {
         Type("click ButtonPlay", "click 1", "drag Cell27 140.25 -81");
+        Assert.Contains("banner 320x50 shown", Said);
         Assert.Equal(1, PlayerPrefs.GetInt("win_level"));
         Assert.Equal(0, PlayerPrefs.GetInt("start_level_flag"));
         Assert.Equal(0.4f, Find("Mechanism1").GetComponentInChildren<TweenColor>().duration, 3);
