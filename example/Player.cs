@@ -122,8 +122,9 @@ public static class Player
     static GameObject Under(Vector3 at, GameObject dragged)
     {
         return Object.FindObjectsOfType<UIWidget>().Where(w => w.gameObject != dragged && w.GetComponent<UIButton>() != null)
-            .Where(w => at.x >= w.worldCorners[0].x && at.x <= w.worldCorners[2].x && at.y >= w.worldCorners[0].y && at.y <= w.worldCorners[2].y)
-            .OrderBy(w => Vector3.Dot(w.transform.position - at, w.transform.position - at)).FirstOrDefault()?.gameObject;
+            .Select(w => (widget: w, corners: w.worldCorners))
+            .Where(w => at.x >= w.corners[0].x && at.x <= w.corners[2].x && at.y >= w.corners[0].y && at.y <= w.corners[2].y)
+            .OrderBy(w => Vector3.Dot(w.widget.transform.position - at, w.widget.transform.position - at)).FirstOrDefault().widget?.gameObject;
     }
 
     static void Show(Transform t, string indent)

@@ -76,13 +76,12 @@ public static class Scene
         Button("ButtonPlay", menuWnd, Switch(menuWnd, mapWnd));
         UILabel score = Label("Score", menuWnd);
         score.gameObject.AddComponent<UpdateScore>().score = new[] { score.gameObject };
-        GameObject[] audioButtons = { Make("MusicOn", menuWnd, false), Make("MusicOff", menuWnd, false), Make("SoundOn", menuWnd, false), Make("SoundOff", menuWnd, false) };
         EventDelegate.Callback[] audioCalls = { audio.OffMusic, audio.OnMusic, audio.OffSound, audio.OnSound };
+        GameObject[] audioButtons = new[] { "MusicOn", "MusicOff", "SoundOn", "SoundOff" }.Select((n, i) => Button(n, menuWnd, audioCalls[i])).ToArray();
         for (int i = 0; i < 4; i++)
         {
-            audioButtons[i].AddComponent<UISprite>().spriteName = audioButtons[i].name;
-            audioButtons[i].AddComponent<UIButton>().onClick.Add(new EventDelegate(audioCalls[i]));
             audioButtons[i].GetComponent<UIButton>().onClick.Add(new EventDelegate(Switch(audioButtons[i], audioButtons[i ^ 1])));
+            audioButtons[i].SetActive(false);
         }
         audio.audio_buttons = audioButtons;
         GameObject continueWnd = Make("ContinueWnd", menuWnd, false);
