@@ -20,10 +20,13 @@ public class AdManager : MonoBehaviour
     public string rewardIdIOS = "YOUR_IOS_REWARDED_AD_UNIT_ID";
     void Start()
     {
+        // A reloaded scene brings its own manager: the one kept from the last load is released.
+        if (Instance != null && Instance != this)
+            Destroy(Instance.gameObject);
         Instance = this;
 
-        // Kept across scene loads so the one instance and its isRewardedVideo flag persist between
-        // levels.
+        // Kept across loads of other scenes so the one instance and its isRewardedVideo flag
+        // persist between levels.
         DontDestroyOnLoad(gameObject);
        
         isRewardedVideo = false;

@@ -20,6 +20,14 @@ namespace UnityEngine
 
         public static void DontDestroyOnLoad(Object target) { }
 
+        // Unity destroys at the end of the frame; here the object and its children leave the scene at once.
+        public static void Destroy(Object target)
+        {
+            GameObject go = (GameObject)target;
+            go.SetActive(false);
+            foreach (Transform t in go.GetComponentsInChildren<Transform>(true)) GameObject.all.Remove(t.gameObject);
+        }
+
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             return GameObject.all.ToArray().Where(g => g.activeInHierarchy).SelectMany(g => g.comps).OfType<T>().ToArray();
