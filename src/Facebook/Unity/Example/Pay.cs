@@ -1,7 +1,5 @@
 using Facebook.Unity;
-using Facebook.Unity.Example;
 using UnityEngine;
-using Facebook.Unity;
 
 namespace Facebook.Unity.Example
 {
