@@ -37,11 +37,11 @@ public class Mechanism : MonoBehaviour
             {
                 if (bo.name == "Boiler" + numBoilers[i].ToString())
                 {
-                    float offsetBoilerX = Level.level_list[CellManager.enters[i].index].GetComponent<UIWidget>().height * Level.templates[CellManager.number_template].scale.y / 2f + (bo.GetComponent<UISprite>()).height / 2;
+                    float offsetBoilerY = Level.level_list[CellManager.enters[i].index].GetComponent<UIWidget>().height * Level.templates[CellManager.number_template].scale.y / 2f + bo.GetComponent<UISprite>().height / 2;
 
-                    bo.transform.position = Level.level_list[(CellManager.enters[i].index)].transform.position;
+                    bo.transform.position = Level.level_list[CellManager.enters[i].index].transform.position;
                     Vector3 tempPos = bo.transform.localPosition;
-                    bo.transform.localPosition = new Vector3(tempPos.x, tempPos.y + offsetBoilerX, 0.0f);
+                    bo.transform.localPosition = new Vector3(tempPos.x, tempPos.y + offsetBoilerY, 0.0f);
                     bo.SetActive(true);
                 }
             }
